@@ -11,6 +11,7 @@ namespace Telranor.SipClient
 	using Telranor.eNet;
 	using Telranor.SipClient.SignalR;
 	using Telranor.SipClient.SipMessages;
+	using Settings = Telranor.eNet.eBridge.Settings;
 
 	/// <summary>
 	/// Drives the VoIP SDK and the optional SignalR server, forwards incoming messages to the main

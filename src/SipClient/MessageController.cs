@@ -314,7 +314,7 @@ namespace Telranor.SipClient
         /// </summary>
         public string GetSipAddressFromRegisterSocketClientMessage(SocketMessage socketMessage)
         {
-            Message message = new Message("", socketMessage.Text);
+            Message message = new Message(socketMessage.Text, "");
             if (message.Type == Message.Types.RegisterSocketClient)
             {
                 foreach (Parameter parameter in message.Parameters)

@@ -7,14 +7,4 @@ namespace Telranor.SipClient
     public delegate void ReceivedSocketMessageHandler(SocketMessage socketMessage);
 
     public delegate void OnLogMessageHandler(string message);
-
-    /// <summary>
-    /// Both timeouts are in seconds. Zero or less disables that idle alert.
-    /// </summary>
-    public interface IPairedDevice
-    {
-        int IdleTimeout { get; }
-        int IdleRepeatTimeout { get; }
-        string GetP2pSipAddress();
-    }
 }

@@ -1,6 +1,9 @@
 using Microsoft.AspNet.SignalR;
+using Microsoft.Owin;
 using Microsoft.Owin.Cors;
 using Owin;
+
+[assembly: OwinStartup(typeof(Telranor.SipClient.SignalR.Startup))]
 
 namespace Telranor.SipClient.SignalR
 {

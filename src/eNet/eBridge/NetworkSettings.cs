@@ -20,6 +20,11 @@ namespace Telranor.eNet.eBridge
         public int MaxAudioRtcpPort    { get; set; }
         public int MinVideoRtcpPort    { get; set; }
         public int MaxVideoRtcpPort    { get; set; }
+        /// <summary>
+        /// The address VocalVoipSdk connects a UDP socket towards (no packet is sent) to learn
+        /// which local IP address reaches it.
+        /// </summary>
+        public string LocalIpProbeAddress { get; set; }
 
         public NetworkSettings()
         {
@@ -32,6 +37,7 @@ namespace Telranor.eNet.eBridge
             MaxAudioRtcpPort = 20074;
             MinVideoRtcpPort = 20076;
             MaxVideoRtcpPort = 20099;
+            LocalIpProbeAddress = "10.0.2.4";
         }
 
         public string SrtpPolicyToString(SrtpPolicies srtpPolicy)

@@ -144,6 +144,7 @@ namespace Telranor.eNet.eBridge
             }
 
             Network.MaxVideoRtcpPort = _xmlSettings.GetSetting("network/max_rtcp_video_port", Network.MaxVideoRtcpPort);
+            Network.LocalIpProbeAddress = _xmlSettings.GetSetting("network/local_ip_probe_address", Network.LocalIpProbeAddress);
 
 
             SipAccount.DisplayName = _xmlSettings.GetSetting("sip_account/display_name", "");
@@ -296,6 +297,7 @@ namespace Telranor.eNet.eBridge
             _xmlSettings.SetSetting("network/max_rtcp_audio_port", Network.MaxAudioRtcpPort);
             _xmlSettings.SetSetting("network/min_rtcp_video_port", Network.MinVideoRtcpPort);
             _xmlSettings.SetSetting("network/max_rtcp_video_port", Network.MaxVideoRtcpPort);
+            _xmlSettings.SetSetting("network/local_ip_probe_address", Network.LocalIpProbeAddress);
 
 
             _xmlSettings.SetSetting("video/camera_name", Video.CameraName);

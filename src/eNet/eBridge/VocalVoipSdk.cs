@@ -87,7 +87,7 @@ namespace Telranor.eNet.eBridge
         {
             var initInfo = new InitInfo
                            {
-                               LocalIp = GetLocalIpAddress(),
+                               LocalIp = GetLocalIpAddress(_settings.Network.LocalIpProbeAddress),
                                LocalSipPort = _settings.SipClient.LocalSipPort,
                                RemoteSipPort = _settings.SipClient.RemoteSipPort,
                                SipSessionTimeout = _settings.SipClient.SipSessionTimeout,
@@ -103,14 +103,13 @@ namespace Telranor.eNet.eBridge
             return _vocalSdk.Initialize(initInfo);
         }
 
-        private static string GetLocalIpAddress()
+        private static string GetLocalIpAddress(string probeAddress)
         {
-            const string SMALINUX = "10.0.2.4";
             const int SMALINUX_PORT = 65530;
             var localIpAddress = "0.0.0.0";
             using (var socket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.IP))
             {
-                socket.Connect(SMALINUX, SMALINUX_PORT);
+                socket.Connect(probeAddress, SMALINUX_PORT);
                 var endPoint = socket.LocalEndPoint as IPEndPoint;
                 if (endPoint != null)
                 {
