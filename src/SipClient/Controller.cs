@@ -244,9 +244,8 @@ namespace Telranor.SipClient
 		}
 
 		/// <summary>
-		/// SIP account or port changes need a full SDK restart. Otherwise only one of device, mic
-		/// level or speaker volume is applied per call, in that order of precedence, while codec,
-		/// effect and SRTP changes are applied independently.
+		/// SIP account or port changes need a full SDK restart. Otherwise device, mic level,
+		/// speaker volume, codec, effect and SRTP changes are each applied independently.
 		/// </summary>
 		public void ApplySettingsWithoutRestart(ChangedSettings changedSettings)
 		{
@@ -261,11 +260,11 @@ namespace Telranor.SipClient
 				{
 					_voipSdk.SetAudioDevices();
 				}
-				else if (changedSettings.MicLevel)
+				if (changedSettings.MicLevel)
 				{
 					_voipSdk.SetMicLevel(_settings.Audio.MicLevel);
 				}
-				else if (changedSettings.SpeakerVolume)
+				if (changedSettings.SpeakerVolume)
 				{
 					_voipSdk.SetSpeakerVolume(_settings.Audio.SpeakerVolume);
 				}

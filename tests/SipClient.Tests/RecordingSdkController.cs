@@ -35,7 +35,7 @@ namespace Telranor.SipClient.Tests
         public void OnDialingEvent(string remoteSipAddress) { Record("Dialing " + remoteSipAddress); }
         public void OnCallAnsweredEvent(string remoteSipAddress, bool answered) { Record("CallAnswered " + remoteSipAddress + " " + answered); }
         public void OnHungUpEvent(string remoteSipAddress) { Record("HungUp " + remoteSipAddress); }
-        public void OnIncomingCallEvent(Contact contact) { Record("IncomingCall " + contact.DisplayName); }
+        public void OnIncomingCallEvent(Contact contact) { Record("IncomingCall " + contact.DisplayName + " " + contact.SipAddress); }
         public void OnOutgoingCallAnsweredEvent(string remoteSipAddress) { Record("OutgoingCallAnswered " + remoteSipAddress); }
         public void OnOutgoingCallFailedEvent(SipCallErrorReason reason) { Record("OutgoingCallFailed " + reason); }
         public void ReceivedSipMessage(string text, string fromP2pSipAddress) { Record("Received " + text + " from " + fromP2pSipAddress); }

@@ -95,7 +95,7 @@ namespace Telranor.SipClient.Tests
         {
             _device.Dial("carepoint@127.0.0.1");
 
-            Assert.True(_controller.WaitFor("IncomingCall Bob"));
+            Assert.True(_controller.WaitFor("IncomingCall Bob " + BOB));
             Assert.Equal(CallState.RingingIn, _voipSdk.GetCallInfo().CallState);
             Assert.Equal(BOB, _voipSdk.GetCallInfo().RemoteSipAddress);
         }

@@ -62,6 +62,8 @@ namespace Telranor.SipClient.Push_Notifications
                             {
                                 var message1 = $"Error pushing notification to device with token: {dt}. {result}";
                                 _mainWindow?.AddStatusMessage(message1);
+
+                                success = false;
                             }
                         }
                         catch (Exception ex)

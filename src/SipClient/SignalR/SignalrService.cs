@@ -21,6 +21,7 @@ namespace Telranor.SipClient.SignalR
             new ConcurrentDictionary<string, string>();
 
         private IDisposable _signalR;
+        private Task _startServerTask;
         private string _serverUri;
 
         private readonly IHubConnectionContext<dynamic> _clients;
@@ -37,7 +38,7 @@ namespace Telranor.SipClient.SignalR
         {
             _serverUri = $@"http://+:{port}/signalr";
 
-            Task.Run(() => { StartServer(); });
+            _startServerTask = Task.Run(() => { StartServer(); });
         }
 
         public void Stop()
@@ -46,6 +47,8 @@ namespace Telranor.SipClient.SignalR
 
             Thread.Sleep(TimeSpan.FromSeconds(1));
 
+            // A start still running is waited for, so the server it opens is disposed too.
+            _startServerTask?.Wait();
             _signalR?.Dispose();
         }
 

@@ -73,7 +73,7 @@ namespace Telranor.eNet.eBridge
 
         /// <summary>
         /// Falls back to the SIP address when there is no display name. For incoming-call contacts
-        /// that is the IP address.
+        /// that is the P2P SIP address.
         /// </summary>
         public string GetDisplayName()
         {

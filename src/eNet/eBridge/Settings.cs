@@ -203,10 +203,10 @@ namespace Telranor.eNet.eBridge
                 // stored.
                 Audio.MicLevel = 0;
             }
-            else if (Version == 1)
+            if (Version <= 1)
             {
-                // Version 1 kept a separate on/off switch; when it was off the timeout is set to 0
-                // instead, and Save no longer writes that key.
+                // Versions 0 and 1 kept a separate on/off switch; when it was off the timeout is
+                // set to 0 instead, and Save no longer writes that key.
                 var enableSessionTimer = Boolean.Parse(_xmlSettings.GetSetting("sip_client/enable_session_timer", "true"));
 
                 if (!enableSessionTimer)

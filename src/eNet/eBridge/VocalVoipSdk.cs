@@ -512,7 +512,7 @@ namespace Telranor.eNet.eBridge
             _sdkController.OnIncomingCallEvent(new Contact
                                                {
                                                    DisplayName = callInfo.DisplayName,
-                                                   SipAddress = callInfo.IpAddress,
+                                                   SipAddress = _callInfo.RemoteSipAddress,
                                                    IpAddress = callInfo.IpAddress
                                                });
         }

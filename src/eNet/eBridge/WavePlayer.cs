@@ -63,9 +63,11 @@ namespace Telranor.eNet.eBridge
 
         private bool Play([CanBeNull] string path, bool loop)
         {
-            // A missing or empty path is reported as false without trying to play.
+            // A missing or empty path is reported as false without trying to play; any sound
+            // still playing, such as a looping ring, is stopped.
             if (string.IsNullOrEmpty(path) || !File.Exists(path))
             {
+                Stop();
                 return false;
             }
 
